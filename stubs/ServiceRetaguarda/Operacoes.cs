@@ -134,19 +134,18 @@ namespace ServiceRetaguarda
         #region Financeiro
         XElement SalvarPagamento(XElement x)
         {
-            return Pagamento(x.Elements().Where(e => e.Name != "Dominio"));
+            return Pagamento(x);
         }
 
         XElement SalvarPagamentoAgrupado(XElement x)
         {
-            return Pagamento(x.Elements().Where(e => e.Name != "Dominio")
-                , new XElement("Valor", x.Element("XmlFinanceiro").Descendants("Valor").Sum(v => (decimal)v)));
+            return Pagamento(x, new XElement("Valor", x.Element("XmlFinanceiro").Descendants("Valor").Sum(v => (decimal)v)));
         }
 
-        /// <summary>Stores the payment, its IdMaster and IdLoja among its elements, under a new IdFinPag; replies with it and its Valor.</summary>
-        XElement Pagamento(params object[] xConteudo)
+        /// <summary>Stores the request's elements but Dominio (IdMaster and IdLoja among them) and xMais as a payment under a new IdFinPag; replies with it and its Valor.</summary>
+        XElement Pagamento(XElement x, XElement xMais = null)
         {
-            XElement mPagamento = Guardar(new XElement("Pagamento", new XAttribute("IdFinPag", Guid.NewGuid()), xConteudo));
+            XElement mPagamento = Guardar(new XElement("Pagamento", new XAttribute("IdFinPag", Guid.NewGuid()), x.Elements().Where(e => e.Name != "Dominio"), xMais));
             return new XElement("Retorno", new XElement("idFinPag", (string)mPagamento.Attribute("IdFinPag")), mPagamento.Element("Valor"));
         }
 
