@@ -15,7 +15,7 @@ namespace CyveLix.Retaguarda.Code {
         /// This is the default endpoint. Every request method copies URL onto its own proxy, so a
         /// value set here before the call decides which service is used.
         /// </summary>
-        private string url = "http://wsretaguarda.example/v001/serviceretaguarda.asmx";
+        private string url = "https://wsretaguarda.example/v001/serviceretaguarda.asmx";
         public string URL { get { return this.url; } set { this.url = value; } }
 
         # region Status

@@ -8,6 +8,8 @@ namespace Testes
         [Fact]
         public void Status_UmEnquantoOServicoRoda()
         {
+            // The default endpoint carries the service and card passwords: never plain HTTP.
+            Assert.StartsWith("https://", new WsRetaguarda.Status().URL);
             using (Servico s = new Servico())
             {
                 WsRetaguarda.Status mStatus = new WsRetaguarda.Status { URL = s.URL };

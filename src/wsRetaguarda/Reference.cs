@@ -19,7 +19,7 @@ namespace CyveLix.Retaguarda.Code.wsRetaguarda {
         
         /// <remarks/>
         public serviceRetaguarda() {
-            this.Url = "http://wsretaguarda.example/v001/serviceretaguarda.asmx";
+            this.Url = "https://wsretaguarda.example/v001/serviceretaguarda.asmx";
         }
         
         /// <remarks/>
