@@ -394,12 +394,10 @@ namespace CyveLix.Retaguarda.Code {
                 if (!string.IsNullOrEmpty(xNumCartao)) { xInt.Add(new XElement("NumCartao", xNumCartao)); }
                 if (xIdCadastro.HasValue) { xInt.Add(new XElement("IdCadastro", xIdCadastro)); }
                 if (!string.IsNullOrEmpty(xDocumento)) { xInt.Add(new XElement("DocCadastro", xDocumento)); }                
-                // The "/" and ":" in a custom date format are replaced by the current culture's
-                // date and time separators. This means the text sent depends on the machine's
-                // culture. For example, 5 March 2024 14:07:09 becomes "05/03/2024 14:07:09" under
-                // a culture that uses "/".
-                if (xDInicial.HasValue) { xInt.Add(new XElement("DInicial", xDInicial.Value.ToString("dd/MM/yyyy HH:mm:ss"))); }
-                if (xDFinal.HasValue) { xInt.Add(new XElement("DFinal", xDFinal.Value.ToString("dd/MM/yyyy HH:mm:ss"))); }
+                // The invariant culture keeps the "/" and ":" of the format, whatever the machine's
+                // culture. For example, 5 March 2024 14:07:09 becomes "05/03/2024 14:07:09".
+                if (xDInicial.HasValue) { xInt.Add(new XElement("DInicial", xDInicial.Value.ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture))); }
+                if (xDFinal.HasValue) { xInt.Add(new XElement("DFinal", xDFinal.Value.ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture))); }
                 
                 try
                 {
@@ -580,10 +578,10 @@ namespace CyveLix.Retaguarda.Code {
                     xInt.Add(new XElement("DocEmitente", xDocEmitente));
 
                 // This uses year-first order, unlike the day-first format in
-                // RetornarFidelidadePendente. The separators still follow the current culture, as
-                // noted there.
-                xInt.Add(new XElement("DInicial", xDInicial.ToString("yyyy-MM-dd HH:mm:ss")));
-                xInt.Add(new XElement("DFinal", xDFinal.ToString("yyyy-MM-dd HH:mm:ss")));
+                // RetornarFidelidadePendente. The separators are kept by the invariant culture, as
+                // there.
+                xInt.Add(new XElement("DInicial", xDInicial.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)));
+                xInt.Add(new XElement("DFinal", xDFinal.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)));
                 
                 try
                 {

@@ -94,7 +94,7 @@ namespace ServiceRetaguarda
         /// <summary>True when xData lies in the DInicial and DFinal that the request sends, read in the client's format.</summary>
         static bool NoPeriodo(DateTime xData, XElement xInt, string xFormato)
         {
-            Func<string, DateTime?> mData = n => xInt.Element(n) == null ? (DateTime?)null : DateTime.ParseExact(xInt.Element(n).Value, xFormato, CultureInfo.CurrentCulture);
+            Func<string, DateTime?> mData = n => xInt.Element(n) == null ? (DateTime?)null : DateTime.ParseExact(xInt.Element(n).Value, xFormato, CultureInfo.InvariantCulture);
             return !(xData < mData("DInicial")) && !(xData > mData("DFinal"));
         }
 
