@@ -111,7 +111,7 @@ namespace CyveLix.Retaguarda.Code {
         #region Caixa
         public class Caixa : WsRetaguarda
         {
-            #region SalvarRevisaoCaixa (byte[] xProduto_Filtro)
+            #region SalvarRevisaoCaixa
             /// <summary>
             /// This returns true whenever the service sends back any bytes. The content of the
             /// reply is not read, so RetNumero and RetTexto carry the service's own verdict.
@@ -325,7 +325,7 @@ namespace CyveLix.Retaguarda.Code {
 
         public class Fidelidade : WsRetaguarda
         {            
-            #region RetornarFidelidadePendente (XElement xFiltros)
+            #region ProcessarFidelidade
             /// <summary>
             /// This sends the loyalty XML to be processed and returns the parsed reply. It is null
             /// when the reply is null or the call throws.
@@ -613,7 +613,7 @@ namespace CyveLix.Retaguarda.Code {
 
         public class Impressao : WsRetaguarda
         {
-            #region EnviarArquivosFiscais
+            #region RetornaImpressao
             /// <summary>
             /// This reports the status of a print pending item and returns the parsed reply. It is
             /// null when the call throws.
