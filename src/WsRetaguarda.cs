@@ -212,8 +212,8 @@ namespace CyveLix.Retaguarda.Code {
 
                     if (fRetorno != null)
                     {
-                        XElement xFinancHelper = XElement.Parse(Encoding.UTF8.GetString(Zip.DescomprimirArquivo(fRetorno)));
-                        return Converte.CGuidElement(xFinancHelper.Element("idFinPag"));
+                        XElement xRetorno = XElement.Parse(Encoding.UTF8.GetString(Zip.DescomprimirArquivo(fRetorno)));
+                        return Converte.CGuidElement(xRetorno.Element("idFinPag"));
                     }
                 }
                 catch (Exception ex)
@@ -303,10 +303,10 @@ namespace CyveLix.Retaguarda.Code {
 
                     if (fRetorno != null)
                     {
-                        XElement xFinancHelper = XElement.Parse(Encoding.UTF8.GetString(Zip.DescomprimirArquivo(fRetorno)));
+                        XElement xRetorno = XElement.Parse(Encoding.UTF8.GetString(Zip.DescomprimirArquivo(fRetorno)));
                         // Element("idFinPag") is null when the reply lacks that element. Reading
                         // .Value then throws, and the catch turns that into RetNumero 1.
-                        return Converte.ToGuid(xFinancHelper.Element("idFinPag").Value);
+                        return Converte.ToGuid(xRetorno.Element("idFinPag").Value);
                     }
                 }
                 catch (Exception ex)
@@ -463,8 +463,8 @@ namespace CyveLix.Retaguarda.Code {
 
                     // There is no null check on the reply here, unlike the payment and loyalty
                     // methods. Any failure while decompressing or parsing lands in the catch.
-                    XElement xFinancHelper = XElement.Parse(Encoding.UTF8.GetString(Zip.DescomprimirArquivo(fRetorno)));
-                    return Converte.CIntElement(xFinancHelper.Element("ultNNF"));
+                    XElement xRetorno = XElement.Parse(Encoding.UTF8.GetString(Zip.DescomprimirArquivo(fRetorno)));
+                    return Converte.CIntElement(xRetorno.Element("ultNNF"));
                 }
                 catch (Exception ex)
                 {
@@ -519,10 +519,10 @@ namespace CyveLix.Retaguarda.Code {
 
                     RetNumero = mRetNumero;
                     RetTexto = mRetTexto;
-                    XElement xFinancHelper = XElement.Parse(Encoding.UTF8.GetString(Zip.DescomprimirArquivo(fRetorno)));
+                    XElement xRetorno = XElement.Parse(Encoding.UTF8.GetString(Zip.DescomprimirArquivo(fRetorno)));
                     // This returns the mov_idStatus of the saved status. It is null when the call
                     // throws.
-                    return Converte.CGuidElement(xFinancHelper.Element("mov_idStatus"));
+                    return Converte.CGuidElement(xRetorno.Element("mov_idStatus"));
                 }
                 catch (Exception ex)
                 {
