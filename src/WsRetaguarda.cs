@@ -594,9 +594,7 @@ namespace CyveLix.Retaguarda.Code {
 
                     RetNumero = mRetNumero;
                     RetTexto = mRetTexto;
-                    String pXML = Encoding.UTF8.GetString(Zenlenex_Framework.Util.Zip.DescomprimirArquivo(fRetorno));
-
-                    return XElement.Parse(pXML);
+                    return XElement.Parse(Encoding.UTF8.GetString(Zenlenex_Framework.Util.Zip.DescomprimirArquivo(fRetorno)));
                 }
                 catch (Exception ex)
                 {
@@ -647,9 +645,7 @@ namespace CyveLix.Retaguarda.Code {
                     RetNumero = mRetNumero;
                     RetTexto = mRetTexto;
 
-                    String pXML = Encoding.UTF8.GetString(Zenlenex_Framework.Util.Zip.DescomprimirArquivo(fRetorno));
-
-                    return XElement.Parse(pXML);
+                    return XElement.Parse(Encoding.UTF8.GetString(Zenlenex_Framework.Util.Zip.DescomprimirArquivo(fRetorno)));
                 }
                 catch (Exception ex)
                 {
