@@ -120,90 +120,90 @@ namespace ServiceRetaguarda
         #endregion
 
         #region Produto e Caixa
-        XElement ProdutoEstoque(XElement x)
+        XElement ProdutoEstoque(XElement xInt)
         {
-            return new XElement("Retorno", Registro("Produto", x, (int)x.Element("IdProduto") != 0 ? "IdProduto" : "CodProduto"));
+            return new XElement("Retorno", Registro("Produto", xInt, (int)xInt.Element("IdProduto") != 0 ? "IdProduto" : "CodProduto"));
         }
 
-        XElement SalvarRevisoesCaixa(XElement x)
+        XElement SalvarRevisoesCaixa(XElement xInt)
         {
-            return Guardar(new XElement("RevisaoCaixa", x.Element("ChaveCaixa"), x.Element("IdRegCadastro"), x.Element("IdRegProdutos")));
+            return Guardar(new XElement("RevisaoCaixa", xInt.Element("ChaveCaixa"), xInt.Element("IdRegCadastro"), xInt.Element("IdRegProdutos")));
         }
         #endregion
 
         #region Financeiro
-        XElement SalvarPagamento(XElement x)
+        XElement SalvarPagamento(XElement xInt)
         {
-            return Pagamento(x);
+            return Pagamento(xInt);
         }
 
-        XElement SalvarPagamentoAgrupado(XElement x)
+        XElement SalvarPagamentoAgrupado(XElement xInt)
         {
-            return Pagamento(x, new XElement("Valor", x.Element("XmlFinanceiro").Descendants("Valor").Sum(v => (decimal)v)));
+            return Pagamento(xInt, new XElement("Valor", xInt.Element("XmlFinanceiro").Descendants("Valor").Sum(v => (decimal)v)));
         }
 
         /// <summary>Stores the request's elements but Dominio (IdMaster and IdLoja among them) and xMais as a payment under a new IdFinPag; replies with it and its Valor.</summary>
-        XElement Pagamento(XElement x, XElement xMais = null)
+        XElement Pagamento(XElement xInt, XElement xMais = null)
         {
-            XElement mPagamento = Guardar(new XElement("Pagamento", new XAttribute("IdFinPag", Guid.NewGuid()), x.Elements().Where(e => e.Name != "Dominio"), xMais));
+            XElement mPagamento = Guardar(new XElement("Pagamento", new XAttribute("IdFinPag", Guid.NewGuid()), xInt.Elements().Where(e => e.Name != "Dominio"), xMais));
             return new XElement("Retorno", new XElement("idFinPag", (string)mPagamento.Attribute("IdFinPag")), mPagamento.Element("Valor"));
         }
 
-        XElement DeletarPagamento(XElement x)
+        XElement DeletarPagamento(XElement xInt)
         {
-            XElement mPagamento = Registro("Pagamento", x, "IdMaster", "IdLoja", "IdFinPag");
+            XElement mPagamento = Registro("Pagamento", xInt, "IdMaster", "IdLoja", "IdFinPag");
             mPagamento.Remove();
             return new XElement("Retorno", new XElement("idFinPag", (string)mPagamento.Attribute("IdFinPag")));
         }
         #endregion
 
         #region Fidelidade
-        XElement ProcessarFidelidade(XElement x)
+        XElement ProcessarFidelidade(XElement xInt)
         {
-            XElement mVenda = x.Element("ArquivoXml").Elements().First();
+            XElement mVenda = xInt.Element("ArquivoXml").Elements().First();
             XElement mCartao = Registro("Cartao", mVenda, "NumCartao");
-            if ((string)mCartao.Attribute("SenhaCartao") != (string)x.Element("SenhaCartao"))
+            if ((string)mCartao.Attribute("SenhaCartao") != (string)xInt.Element("SenhaCartao"))
                 throw new Exception("Senha do cartão inválida");
             return Guardar(new XElement("Pendente", mCartao.Attribute("NumCartao"), mCartao.Attribute("IdCadastro"), mCartao.Attribute("DocCadastro")
                 , new XAttribute("Valor", (decimal)mVenda.Element("Valor")), new XAttribute("Data", DateTime.Now)));
         }
 
-        XElement FidelidadePendente(XElement x)
+        XElement FidelidadePendente(XElement xInt)
         {
-            return new XElement("Retorno", dados.Elements("Pendente").Where(p => Confere(p, x, "NumCartao", "IdCadastro", "DocCadastro")
-                && NoPeriodo((DateTime)p.Attribute("Data"), x, "dd/MM/yyyy HH:mm:ss")));
+            return new XElement("Retorno", dados.Elements("Pendente").Where(p => Confere(p, xInt, "NumCartao", "IdCadastro", "DocCadastro")
+                && NoPeriodo((DateTime)p.Attribute("Data"), xInt, "dd/MM/yyyy HH:mm:ss")));
         }
         #endregion
 
         #region Movimentação e Impressão
-        XElement NNfMovimentacaoAtual(XElement x)
+        XElement NNfMovimentacaoAtual(XElement xInt)
         {
-            return new XElement("Retorno", new XElement("ultNNF", dados.Elements("Mov").Where(m => Confere(m, x, "TpMov", "NumCaixa", "IdLoja"))
+            return new XElement("Retorno", new XElement("ultNNF", dados.Elements("Mov").Where(m => Confere(m, xInt, "TpMov", "NumCaixa", "IdLoja"))
                 .Select(m => (int)m.Attribute("NNF")).DefaultIfEmpty(0).Max()));
         }
 
-        XElement SalvarMovStatus(XElement x)
+        XElement SalvarMovStatus(XElement xInt)
         {
-            XElement mMov = Registro("Mov", x, "IdMov");
+            XElement mMov = Registro("Mov", xInt, "IdMov");
             XElement mStatus = new XElement("Status", new XElement("mov_idStatus", Guid.NewGuid())
-                , x.Element("TpStatus"), x.Element("NRef"), x.Element("ArqXml"), x.Element("RetNumero"), x.Element("RetTexto"));
+                , xInt.Element("TpStatus"), xInt.Element("NRef"), xInt.Element("ArqXml"), xInt.Element("RetNumero"), xInt.Element("RetTexto"));
             mMov.Add(mStatus);
-            mMov.SetAttributeValue("IndStatus", (int)x.Element("TpStatus"));
+            mMov.SetAttributeValue("IndStatus", (int)xInt.Element("TpStatus"));
             return new XElement("Retorno", mStatus.Element("mov_idStatus"));
         }
 
-        XElement Movimentacoes(XElement x)
+        XElement Movimentacoes(XElement xInt)
         {
-            return new XElement("Retorno", dados.Elements("Mov").Where(m => Confere(m, x, "IdMov", "TpMov", "Serie", "NNF", "IndStatus", "IdUsuario", "Doc", "xNome", "DocEmitente")
-                && NoPeriodo((DateTime)m.Attribute("DataMov"), x, "yyyy-MM-dd HH:mm:ss")));
+            return new XElement("Retorno", dados.Elements("Mov").Where(m => Confere(m, xInt, "IdMov", "TpMov", "Serie", "NNF", "IndStatus", "IdUsuario", "Doc", "xNome", "DocEmitente")
+                && NoPeriodo((DateTime)m.Attribute("DataMov"), xInt, "yyyy-MM-dd HH:mm:ss")));
         }
 
-        XElement StatusPendenciaImpressao(XElement x)
+        XElement StatusPendenciaImpressao(XElement xInt)
         {
-            XElement mPendencia = Registro("Pendencia", x, "idPendencia");
-            mPendencia.SetAttributeValue("status", (int)x.Element("status"));
-            if (x.Element("retTexto") != null)
-                mPendencia.SetAttributeValue("retTexto", x.Element("retTexto").Value);
+            XElement mPendencia = Registro("Pendencia", xInt, "idPendencia");
+            mPendencia.SetAttributeValue("status", (int)xInt.Element("status"));
+            if (xInt.Element("retTexto") != null)
+                mPendencia.SetAttributeValue("retTexto", xInt.Element("retTexto").Value);
             return mPendencia;
         }
         #endregion
